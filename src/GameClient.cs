@@ -1,0 +1,100 @@
+using System;
+using System.Net.Sockets;
+using System.Threading;
+using System.IO;
+using System.Net;
+
+namespace Tungrorum
+{
+    /// <summary>
+    /// represensteert een client.
+    /// </summary>
+    class GameClient
+    {
+        // attributen voor het netwerk:
+        TcpClient _client;
+        /// <summary>
+        /// De thread die luistert naar commando's en gegevens.
+        /// </summary>
+        Thread _receiver;
+        NetworkStream _stream;
+        StreamReader _reader;
+        int _index;
+        frmLobby _parent;
+
+        /// <summary>
+        /// One connection in the lobby. index identifies the client to frmLobby. Reading starts on
+        /// a new thread before _index and _parent are assigned, so a line that arrives right away
+        /// can be handled with those fields still unset.
+        /// </summary>
+        public GameClient(TcpClient client, int index, frmLobby parent)
+        {
+            _client = client;
+
+            _stream = _client.GetStream();
+            _reader = new StreamReader(_stream);
+
+            // het luisteren starten.
+            _receiver = new Thread(Receiving);
+            _receiver.Start();
+
+            _index = index;
+            _parent = parent;
+        }
+        /// <summary>
+        /// Reads one line at a time until the stream ends, which ReadLine reports as null. A line
+        /// starting with 'N' carries a name after that first character. Exceptions are swallowed
+        /// and the loop keeps running, so a persistent error spins.
+        /// </summary>
+        private void Receiving()
+        {
+            while (true)
+            {
+                try
+                {
+                    string bytesFrom = _reader.ReadLine();
+                    if(bytesFrom == null)
+                        break;
+                    Console.WriteLine("Data: " + bytesFrom);
+                    // An empty line throws IndexOutOfRangeException here; the catch above swallows
+                    // it.
+                    if (bytesFrom[0] == 'N')
+                    {
+                        // Name
+                        _parent.SetName(bytesFrom.Substring(1), _index);
+                    }
+                }
+                catch (Exception)
+                {
+                }
+            }
+        }
+
+        /// <summary>
+        /// Geef het IP adres van de client
+        /// </summary>
+        /// <returns>het ip adres van deze client</returns>
+        public IPEndPoint getAddress()
+        {
+            return (System.Net.IPEndPoint)_client.Client.RemoteEndPoint;
+        }
+
+        public int index
+        {
+            get { return _index; }
+        }
+        /// <summary>
+        /// Aborts the reader thread before closing the socket.
+        /// </summary>
+        public void Stop()
+        {
+            _receiver.Abort();
+            _client.Close();
+        }
+
+        public NetworkStream getStream()
+        {
+            return _client.GetStream();
+        }
+    }
+}
