@@ -104,8 +104,6 @@ namespace Tungrorum
             _roads = other._roads;
             _areas = other._areas;
 
-            // The clone also handles MouseLeave, which clears highlights on neighbouring tiles;
-            // the parameterless constructor does not register it.
             this.MouseDown += new MouseEventHandler(Field_MouseDown);
             this.MouseClick += new MouseEventHandler(Field_MouseClick);
             // definieer dat er iets moeten gebeuren als iemand met de muisaanwijzer over het veld beweegt.
@@ -130,12 +128,12 @@ namespace Tungrorum
             // set the center also
             _area[CENTER] = false;
 
-            // No MouseLeave handler is registered here, so a tile built by this constructor or by
-            // FromString does not clear highlights when the pointer leaves it.
             this.MouseDown += new MouseEventHandler(Field_MouseDown);
             this.MouseClick += new MouseEventHandler(Field_MouseClick);
             // definieer dat er iets moeten gebeuren als iemand met de muisaanwijzer over het veld beweegt.
             this.MouseMove += new MouseEventHandler(Field_MouseMove);
+            // definieer dat er iets moeten gebeuren als iemand met de muisaanwijzer van het veld (i.e. rand van de field) gaat.
+            this.MouseLeave += new EventHandler(Field_MouseLeave);
         }
 
         /// <summary>
@@ -1059,11 +1057,10 @@ namespace Tungrorum
             Draw();
             Graphics g = Graphics.FromImage(this.Image);
             Bitmap mask;
-            // This path goes two folders above StartupPath, unlike Draw, which looks in
-            // StartupPath/images.
-            if (File.Exists(Application.StartupPath + "/../../images/mask.png"))
+            // The mask lies beside the other images, in StartupPath/images.
+            if (File.Exists(Application.StartupPath + "/images/mask.png"))
             {
-                mask = (Bitmap)Bitmap.FromFile(Application.StartupPath + "/../../images/mask.png");
+                mask = (Bitmap)Bitmap.FromFile(Application.StartupPath + "/images/mask.png");
             }
             else
             {

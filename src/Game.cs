@@ -182,6 +182,11 @@ namespace Tungrorum
             // The finished move is sent and scored before the turn passes on, so the next player
             // sees the updated board and scores.
             MoveDone();
+            // A client has sent its move to the server, which hands out the next turn.
+            if (!_server && _players.Exists(delegate(Player player) { return player is NetworkPlayer; }))
+            {
+                return;
+            }
             if (_board.available > 0)
             {
                 // When the end of the list is reached, the turn wraps around to the first player.

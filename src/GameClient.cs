@@ -23,27 +23,27 @@ namespace Tungrorum
         frmLobby _parent;
 
         /// <summary>
-        /// One connection in the lobby. index identifies the client to frmLobby. Reading starts on
-        /// a new thread before _index and _parent are assigned, so a line that arrives right away
-        /// can be handled with those fields still unset.
+        /// One connection in the lobby. index identifies the client to frmLobby. Both are set
+        /// before reading starts, so a name that arrives right away reaches the lobby.
         /// </summary>
         public GameClient(TcpClient client, int index, frmLobby parent)
         {
             _client = client;
+            _index = index;
+            _parent = parent;
 
             _stream = _client.GetStream();
             _reader = new StreamReader(_stream);
 
             // het luisteren starten.
             _receiver = new Thread(Receiving);
+            _receiver.IsBackground = true;
             _receiver.Start();
-
-            _index = index;
-            _parent = parent;
         }
         /// <summary>
         /// Reads one line at a time until the stream ends, which ReadLine reports as null. A line
-        /// starting with 'N' carries a name after that first character. Exceptions are swallowed
+        /// starting with 'N' carries a name after that first character; every other line is a
+        /// move or a chat line for NetworkParser. Exceptions are swallowed
         /// and the loop keeps running, so a persistent error spins.
         /// </summary>
         private void Receiving()
@@ -62,6 +62,10 @@ namespace Tungrorum
                     {
                         // Name
                         _parent.SetName(bytesFrom.Substring(1), _index);
+                    }
+                    else
+                    {
+                        new NetworkParser(bytesFrom, true).Parse();
                     }
                 }
                 catch (Exception)

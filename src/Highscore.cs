@@ -187,9 +187,9 @@ namespace Tungrorum
                     int cLast = reader.ReadInt32();
                     int score = reader.ReadInt32();
 
-                    // Add throws on a name already in the table, so loading into a table that
-                    // already has entries for the same players fails.
-                    _hshTable.Add(name, new Int32[3]);
+                    // The file holds every entry of the table, so a name already in the table takes
+                    // the values read from the file.
+                    _hshTable[name] = new Int32[3];
                     ((Int32[])_hshTable[name])[0] = cWon;
                     ((Int32[])_hshTable[name])[1] = cLast;
                     ((Int32[])_hshTable[name])[2] = score;

@@ -47,13 +47,16 @@ namespace Tungrorum
 		
 		private void SetPion(Field field, Field.Locations loc, Player player)
 		{
+			// The pawn was placed on the other machine already, so this side places it whatever
+			// its own turn bookkeeping says.
+			player.canSetPion = true;
 			field.SetPion(loc, player);
 		}
 
 		private delegate void MainDelegate();
 		private delegate void PionDelegate(Field field, Field.Locations loc, Player player);
 		
-		private void OurTurn() {
+		internal static void OurTurn() {
 			Game game = Game.Instance;
 			frmMain form = game.form;
 			Board board = game.board;

@@ -233,7 +233,7 @@ namespace Tungrorum
             get => 
                 this._field;
             set => 
-                (this._field = value);
+                this._field = value;
         }
 
         public Field.Locations location
@@ -241,7 +241,7 @@ namespace Tungrorum
             get => 
                 this._location;
             set => 
-                (this._location = value);
+                this._location = value;
         }
 
         public Field.Areas area
@@ -249,7 +249,7 @@ namespace Tungrorum
             get => 
                 this._area;
             set => 
-                (this._area = value);
+                this._area = value;
         }
 
         public Player player
@@ -257,7 +257,7 @@ namespace Tungrorum
             get => 
                 this._player;
             set => 
-                (this._player = value);
+                this._player = value;
         }
     }
 }
