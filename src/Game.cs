@@ -251,6 +251,12 @@ namespace Tungrorum
             // of players who lose the majority.
             foreach (Pion pion in pions)
             {
+                // A walk that enters a tile through more than one edge lists its pieces more
+                // than once; each piece counts once.
+                if (pionsDone.Contains(pion))
+                {
+                    continue;
+                }
                 if (scores[pion.player] == null)
                 {
                     scores[pion.player] = 0;
@@ -374,6 +380,7 @@ namespace Tungrorum
                         //pionsDone contains pions that have been checked somwhere else as well. so they will not be checked again
                         //the pions array receives the pions on the structure of the road/city
                         pions.Clear();
+                        score = 0;
                         switch (pion.area)
                         {       
                             case Field.Areas.ROAD:

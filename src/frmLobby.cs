@@ -45,7 +45,7 @@ namespace Tungrorum
         private void InitializeComponent()
         {
             Text = "New game";
-            ClientSize = new Size(420, 330);
+            ClientSize = new Size(440, 330);
             FormBorderStyle = FormBorderStyle.FixedDialog;
 
             txtName = new TextBox();
