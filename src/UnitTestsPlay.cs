@@ -95,16 +95,7 @@ namespace Tungrorum
             Drop(board, new Point(3, 3));
             Assert.Equals(tile, form.newField);
             Assert.Equals(false, game.NextPlayerStatus);
-            Point[] around = { new Point(-1, 0), new Point(1, 0), new Point(0, -1), new Point(0, 1) };
-            Point good = new Point(3, 3);
-            for (int turn = 0; turn < 4 && good.X == 3; turn++)
-            {
-                foreach (Point cell in around)
-                {
-                    if (board.CanLayTile(cell.X, cell.Y, tile)) good = cell;
-                }
-                if (good.X == 3) tile.Rotate();
-            }
+            Point good = Fit(board, tile);
             Drop(board, good);
             Assert.Equals(null, form.newField);
             Assert.Equals(tile, board.GetTile(good.X, good.Y));
@@ -125,9 +116,28 @@ namespace Tungrorum
         }
 
         /// <summary>
+        /// Turns the tile, as a right click does, until it fits in a cell near the start tile.
+        /// </summary>
+        internal static Point Fit(Board board, Field tile)
+        {
+            for (int turn = 0; turn < 4; turn++)
+            {
+                for (int i = -2; i <= 2; i++)
+                {
+                    for (int j = -2; j <= 2; j++)
+                    {
+                        if (board.CanLayTile(i, j, tile)) return new Point(i, j);
+                    }
+                }
+                tile.Rotate();
+            }
+            throw new Exception("no place for the tile");
+        }
+
+        /// <summary>
         /// Drops the tile in hand on board cell (i, j) the way Board's DragDrop handler gets it.
         /// </summary>
-        private static void Drop(Board board, Point cell)
+        internal static void Drop(Board board, Point cell)
         {
             Point pixel = new Point((cell.Y + board.size / 2) * 100 + 50, (cell.X + board.size / 2) * 100 + 50);
             Point screen = board.PointToScreen(pixel);

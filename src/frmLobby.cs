@@ -158,7 +158,7 @@ namespace Tungrorum
                     Invoke(new ClientDelegate(AddClient), client);
                 }
             }
-            catch (SocketException)
+            catch (Exception)
             {
                 // de lobby is gesloten.
             }
