@@ -91,29 +91,31 @@ namespace Tungrorum
             bob.Send("");
             bob.Send("Xnothing");
             bob.Send("NBob");
-            WaitFor(() => lobby.lstClients.Items.Count == 1 && "Bob".Equals(lobby.lstClients.Items[0]));
+            WaitFor(() => lobby.lstPlayers.Items.Count == 1 && "Bob - Network - Red".Equals(lobby.lstPlayers.Items[0]));
 
             lobby.AddPlayer("Comp", 1);
             lobby.StartGame();
             lobby.Close();
             Game game = Game.Instance;
-            Player remote = game.GetPlayer(1);
+            Player remote = game.GetPlayer(0);
             Assert.Equals(typeof(NetworkPlayer), remote.GetType());
 
-            // the client gets the players in order, the start tile, the computer's move, its turn
+            // the client gets the players in order, the start tile and its turn
             WaitFor(() => bob.Lines.Contains("SR"));
             List<String> lines = bob.Lines;
-            Assert.Equals("NComp", lines[0]);
-            Assert.Equals("NBob", lines[1]);
+            Assert.Equals("NBob", lines[0]);
+            Assert.Equals("NComp", lines[1]);
             Assert.Equals("SM0@@0@@" + game.board.GetTile(0, 0), lines[2]);
-            Assert.Equals(true, lines[3].StartsWith("SM"));
-            Assert.Equals("SR", lines[4]);
+            Assert.Equals("SR", lines[3]);
 
-            // its move is laid here with its pawn, and the turn passes on to the computer and back
+            // its move is laid here with its pawn; the turn passes to the computer, whose move
+            // the client gets, and back
             int x = 0, y = 0;
             Field tile = Matching(game.board, ref x, ref y);
-            bob.Send("SM" + x + "@@" + y + "@@" + tile + "@@1@@" + (int)Field.Locations.C);
-            WaitFor(() => bob.Lines.FindAll(line => line == "SR").Count == 2);
+            bob.Send("SM" + x + "@@" + y + "@@" + tile + "@@0@@" + (int)Field.Locations.C);
+            WaitFor(() => bob.Lines.Count == 6);
+            Assert.Equals(true, bob.Lines[4].StartsWith("SM"));
+            Assert.Equals("SR", bob.Lines[5]);
             Field laid = game.board.GetTile(x, y);
             Assert.Equals(tile.ToString(), laid.ToString());
             Assert.Equals(remote, ((Pion)laid.pions[0]).player);

@@ -27,8 +27,14 @@ namespace Tungrorum
             txtHighscores.ScrollBars = ScrollBars.Vertical;
             txtHighscores.Location = new Point(10, 40);
             txtHighscores.Size = new Size(380, 250);
+            Button btnClose = new Button();
+            btnClose.Text = "Close";
+            btnClose.Location = new Point(315, 8);
+            btnClose.DialogResult = DialogResult.Cancel;
+            CancelButton = btnClose;
             Controls.Add(cmbSort);
             Controls.Add(txtHighscores);
+            Controls.Add(btnClose);
 
             _highscore.OpenHigschores();
             cmbSort.SelectedIndexChanged += delegate

@@ -10,7 +10,7 @@ namespace Tungrorum
 {
     /// <summary>
     /// Het voorbereiden van een spel: spelers aan dit scherm, computerspelers en, als er op een
-    /// poort geluisterd wordt, spelers op andere machines.
+    /// poort geluisterd wordt, spelers op andere machines, in de volgorde waarin ze aan de beurt komen.
     /// </summary>
     public class frmLobby : Form
     {
@@ -18,20 +18,24 @@ namespace Tungrorum
         /// De soorten spelers, in de volgorde van de keuzelijst.
         /// </summary>
         public static readonly String[] PlayerTypes = { "Human", "Computer (RandomStrategy)", "Computer (SimpleStrategy)", "Computer (DifficultStrategy)" };
+        /// <summary>
+        /// De soort van een speler op een andere machine.
+        /// </summary>
+        private const int Network = -1;
 
         private frmMain _form;
-        private List<Player> _players = new List<Player>();
-        private List<GameClient> _clients = new List<GameClient>();
+        // per speler: de naam, de soort en, voor een client, zijn verbinding.
         private List<String> _names = new List<String>();
+        private List<int> _types = new List<int>();
+        private List<GameClient> _clients = new List<GameClient>();
         private TcpListener _listener;
 
         private TextBox txtName;
         private ComboBox cmbType;
-        private ListBox lstPlayers;
+        internal ListBox lstPlayers;
         private TextBox txtPort;
         private Button btnListen;
         private Button btnStart;
-        internal ListBox lstClients;
 
         private delegate void ClientDelegate(TcpClient client);
         private delegate void NameDelegate(String name, int index);
@@ -45,7 +49,7 @@ namespace Tungrorum
         private void InitializeComponent()
         {
             Text = "New game";
-            ClientSize = new Size(440, 330);
+            ClientSize = new Size(440, 320);
             FormBorderStyle = FormBorderStyle.FixedDialog;
 
             txtName = new TextBox();
@@ -68,16 +72,16 @@ namespace Tungrorum
             };
             lstPlayers = new ListBox();
             lstPlayers.Location = new Point(10, 40);
-            lstPlayers.Size = new Size(400, 110);
+            lstPlayers.Size = new Size(420, 205);
 
             Label lblPort = new Label();
             lblPort.Text = "Host on port:";
-            lblPort.Location = new Point(10, 163);
+            lblPort.Location = new Point(10, 258);
             lblPort.Size = new Size(90, 20);
             txtPort = new TextBox();
-            txtPort.Location = new Point(100, 160);
+            txtPort.Location = new Point(100, 255);
             txtPort.Size = new Size(80, 20);
-            btnListen = NewButton("Listen", new Point(190, 158));
+            btnListen = NewButton("Listen", new Point(190, 253));
             btnListen.Click += delegate
             {
                 int port;
@@ -86,18 +90,15 @@ namespace Tungrorum
                     Listen(port);
                 }
             };
-            lstClients = new ListBox();
-            lstClients.Location = new Point(10, 190);
-            lstClients.Size = new Size(400, 95);
 
-            btnStart = NewButton("Start", new Point(250, 295));
+            btnStart = NewButton("Start", new Point(270, 288));
             btnStart.DialogResult = DialogResult.OK;
             btnStart.Enabled = false;
-            Button btnCancel = NewButton("Cancel", new Point(335, 295));
+            Button btnCancel = NewButton("Cancel", new Point(355, 288));
             btnCancel.DialogResult = DialogResult.Cancel;
             CancelButton = btnCancel;
 
-            Controls.AddRange(new Control[] { txtName, cmbType, btnAdd, lstPlayers, lblPort, txtPort, btnListen, lstClients, btnStart, btnCancel });
+            Controls.AddRange(new Control[] { txtName, cmbType, btnAdd, lstPlayers, lblPort, txtPort, btnListen, btnStart, btnCancel });
             FormClosed += delegate
             {
                 if (_listener != null)
@@ -121,18 +122,17 @@ namespace Tungrorum
         /// </summary>
         public void AddPlayer(String name, int type)
         {
-            Color color = Game.GetColor(_players.Count);
-            Player player;
-            switch (type)
-            {
-                case 1: player = new ComputerPlayer(name, color, new RandomStrategy()); break;
-                case 2: player = new ComputerPlayer(name, color, new SimpleStrategy()); break;
-                case 3: player = new ComputerPlayer(name, color, new DifficultStrategy()); break;
-                default: player = new HumanPlayer(name, color); break;
-            }
-            _players.Add(player);
+            _names.Add(name);
+            _types.Add(type);
+            _clients.Add(null);
+            lstPlayers.Items.Add(Describe(_names.Count - 1));
             btnStart.Enabled = true;
-            lstPlayers.Items.Add(name + " - " + PlayerTypes[type] + " - " + color.Name);
+        }
+
+        private String Describe(int index)
+        {
+            String type = _types[index] == Network ? "Network" : PlayerTypes[_types[index]];
+            return _names[index] + " - " + type + " - " + Game.GetColor(index).Name;
         }
 
         /// <summary>
@@ -167,13 +167,14 @@ namespace Tungrorum
         private void AddClient(TcpClient client)
         {
             _names.Add(client.Client.RemoteEndPoint.ToString());
-            lstClients.Items.Add(_names[_names.Count - 1]);
-            _clients.Add(new GameClient(client, _clients.Count, this));
+            _types.Add(Network);
+            _clients.Add(new GameClient(client, _names.Count - 1, this));
+            lstPlayers.Items.Add(Describe(_names.Count - 1));
             btnStart.Enabled = true;
         }
 
         /// <summary>
-        /// De naam die client index gestuurd heeft.
+        /// De naam die de client op plaats index in de lijst gestuurd heeft.
         /// </summary>
         public void SetName(String name, int index)
         {
@@ -183,11 +184,12 @@ namespace Tungrorum
                 return;
             }
             _names[index] = name;
-            lstClients.Items[index] = name;
+            lstPlayers.Items[index] = Describe(index);
         }
 
         /// <summary>
-        /// Een nieuw spel met de spelers van dit scherm en een netwerkspeler voor elke client.
+        /// Een nieuw spel met de spelers in de volgorde van de lijst, met een netwerkspeler voor
+        /// elke client.
         /// </summary>
         public void StartGame()
         {
@@ -199,28 +201,32 @@ namespace Tungrorum
             _form.ClearHand();
             game.InitGame();
             game.board.LayStartTile();
-            foreach (Player player in _players)
-            {
-                game.AddPlayer(player);
-            }
             List<NetworkPlayer> network = new List<NetworkPlayer>();
-            for (int i = 0; i < _clients.Count; i++)
+            for (int i = 0; i < _names.Count; i++)
             {
-                NetworkPlayer player = new NetworkPlayer(_names[i], Game.GetColor(_players.Count + i), _clients[i].getStream());
-                network.Add(player);
+                Color color = Game.GetColor(i);
+                Player player;
+                switch (_types[i])
+                {
+                    case Network:
+                        NetworkPlayer client = new NetworkPlayer(_names[i], color, _clients[i].getStream());
+                        network.Add(client);
+                        player = client;
+                        break;
+                    case 1: player = new ComputerPlayer(_names[i], color, new RandomStrategy()); break;
+                    case 2: player = new ComputerPlayer(_names[i], color, new SimpleStrategy()); break;
+                    case 3: player = new ComputerPlayer(_names[i], color, new DifficultStrategy()); break;
+                    default: player = new HumanPlayer(_names[i], color); break;
+                }
                 game.AddPlayer(player);
             }
             game.IsServer = true;
             // elke client krijgt de spelers in dezelfde volgorde, zodat de nummers overeenkomen.
             foreach (NetworkPlayer client in network)
             {
-                foreach (Player player in _players)
+                foreach (String name in _names)
                 {
-                    client.SendName(player.name);
-                }
-                foreach (NetworkPlayer player in network)
-                {
-                    client.SendName(player.name);
+                    client.SendName(name);
                 }
             }
             game.Start();
