@@ -65,8 +65,8 @@ namespace Tungrorum
             playerList.Size = new Size(260, 140);
             playerList.Anchor = AnchorStyles.Top | AnchorStyles.Right;
 
-            txtLog = NewTextBox(new Point(720, 280), new Size(260, 200));
-            txtChat = NewTextBox(new Point(720, 490), new Size(260, 170));
+            txtLog = NewTextBox("Log", new Point(720, 280), new Size(260, 185));
+            txtChat = NewTextBox("Chat", new Point(720, 475), new Size(260, 185));
 
             txtMessage = new TextBox();
             txtMessage.Location = new Point(720, 668);
@@ -77,8 +77,19 @@ namespace Tungrorum
             Controls.AddRange(new Control[] { outerPanel, nextPlayer, playerList, txtLog, txtChat, txtMessage });
         }
 
-        private TextBox NewTextBox(Point location, Size size)
+        /// <summary>
+        /// Een tekstvak om te lezen, met zijn titel erboven.
+        /// </summary>
+        private TextBox NewTextBox(String title, Point location, Size size)
         {
+            Label label = new Label();
+            label.Text = title;
+            label.Location = location;
+            label.Size = new Size(size.Width, 16);
+            label.Anchor = AnchorStyles.Top | AnchorStyles.Right;
+            Controls.Add(label);
+            location.Y += 16;
+            size.Height -= 16;
             TextBox box = new TextBox();
             box.Multiline = true;
             box.ReadOnly = true;
