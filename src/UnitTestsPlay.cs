@@ -69,6 +69,7 @@ namespace Tungrorum
                 }
                 Assert.Equals(round + 1, form.txtLog.Text.Split(new String[] { "INFO: Winner: " }, StringSplitOptions.None).Length - 1);
             }
+            File.Delete("highscore");
         }
 
         [Test]
@@ -293,6 +294,7 @@ namespace Tungrorum
             TextBox text = new TextBox();
             saved.PrintHighscores(text, Highscore.sortBy.NAME);
             Assert.Equals("Ann: gewonnen:1, laatste:0, higscore:4" + Environment.NewLine, text.Text);
+            File.Delete("highscore");
         }
 
         [Test]
@@ -336,6 +338,7 @@ namespace Tungrorum
             frmHighscore again = new frmHighscore(game.AskHighscores());
             again.cmbSort.SelectedIndex = 3;
             Assert.Equals(window.txtHighscores.Text, again.txtHighscores.Text);
+            File.Delete("highscore");
         }
     }
 }

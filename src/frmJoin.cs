@@ -24,13 +24,12 @@ namespace Tungrorum
             Button btnOk = new Button();
             btnOk.Text = "Join";
             btnOk.Location = new Point(195, 100);
-            btnOk.DialogResult = DialogResult.OK;
             btnOk.Click += delegate
             {
                 int port;
-                if (txtAddress.Text.Length == 0 || txtName.Text.Length == 0 || !Int32.TryParse(txtPort.Text, out port))
+                if (txtAddress.Text.Length > 0 && txtName.Text.Length > 0 && Int32.TryParse(txtPort.Text, out port))
                 {
-                    DialogResult = DialogResult.None;
+                    DialogResult = DialogResult.OK;
                 }
             };
             Controls.Add(btnOk);
