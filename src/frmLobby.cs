@@ -118,7 +118,7 @@ namespace Tungrorum
         }
 
         /// <summary>
-        /// Een speler aan dit scherm of een computerspeler; type is een index in PlayerTypes.
+        /// Een speler aan dit scherm of een computerspeler; type is een index in PlayerTypes, of Network.
         /// </summary>
         public void AddPlayer(String name, int type)
         {
@@ -166,11 +166,8 @@ namespace Tungrorum
 
         private void AddClient(TcpClient client)
         {
-            _names.Add(client.Client.RemoteEndPoint.ToString());
-            _types.Add(Network);
-            _clients.Add(new GameClient(client, _names.Count - 1, this));
-            lstPlayers.Items.Add(Describe(_names.Count - 1));
-            btnStart.Enabled = true;
+            AddPlayer(client.Client.RemoteEndPoint.ToString(), Network);
+            _clients[_names.Count - 1] = new GameClient(client, _names.Count - 1, this);
         }
 
         /// <summary>
