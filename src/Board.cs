@@ -103,9 +103,8 @@ namespace Tungrorum
         {
             _fields[0][0] = GiveStartTile();
             // The start tile sits at signed coordinate (0,0), which is drawn at pixel
-            // (_size/2)*100. With an even _size this equals _size*50, matching the formula LayTile
-            // uses.
-            _fields[0][0].Location = new Point(_size * 50, _size * 50);
+            // (_size/2)*100, the formula LayTile uses.
+            _fields[0][0].Location = new Point((_size / 2) * 100, (_size / 2) * 100);
             _fields[0][0].Size = new Size(100, 100);
             this.Controls.Add(_fields[0][0] as Control);
             _fields[0][0].Draw();
@@ -158,13 +157,12 @@ namespace Tungrorum
             bool atLeastOneNeighbour = false;
             bool allEqualNeighb = true;
 
-            // Signed coordinates are turned into array indices for every lookup. A neighbour at
-            // index _size or beyond is out of range of the array.
-            if (_fields[fromReal(i)][fromReal(j)] != null)
+            // Signed coordinates are turned into array indices for every lookup. A cell at index
+            // _size or beyond has no place in the array, so no tile can be laid there.
+            if (fromReal(i) >= _fields.Length || fromReal(j) >= _fields.Length || _fields[fromReal(i)][fromReal(j)] != null)
                 return false;
 
-            // Only the north and west neighbours check their index against the array length before
-            // they are read.
+            // Each neighbour checks its index against the array length before it is read.
             if (fromReal(i - 1) < _fields.Length && _fields[fromReal(i - 1)][fromReal(j)] != null)
             {
                 atLeastOneNeighbour = true;
@@ -176,7 +174,7 @@ namespace Tungrorum
                 }
                 
             }
-            if (_fields[fromReal(i + 1)][fromReal(j)] != null)
+            if (fromReal(i + 1) < _fields.Length && _fields[fromReal(i + 1)][fromReal(j)] != null)
             {
                 atLeastOneNeighbour = true;
                 if (_fields[fromReal(i + 1)][fromReal(j)].IsRoad(Field.NORTH) != tile.IsRoad(Field.SOUTH) || _fields[fromReal(i + 1)][fromReal(j)].IsArea(Field.NORTH) != tile.IsArea(Field.SOUTH))
@@ -193,7 +191,7 @@ namespace Tungrorum
                     allEqualNeighb = false;
                 }
             }
-            if (_fields[fromReal(i)][fromReal(j + 1)] != null)
+            if (fromReal(j + 1) < _fields.Length && _fields[fromReal(i)][fromReal(j + 1)] != null)
             {
                 atLeastOneNeighbour = true;
                 if (_fields[fromReal(i)][fromReal(j + 1)].IsRoad(Field.WEST) != tile.IsRoad(Field.EAST) || _fields[fromReal(i)][fromReal(j + 1)].IsArea(Field.WEST) != tile.IsArea(Field.EAST))
@@ -244,9 +242,10 @@ namespace Tungrorum
             int i = r.Next() % _available.Count;
             Field tile2Give = _available[i];
             // Walks forward from a random start until a tile fits somewhere. If no remaining tile
-            // fits, this loop never ends. CanLayTileSomewhere also leaves each tile it tests
-            // rotated.
-            while (!CanLayTileSomewhere(tile2Give))
+            // fits, the last one tried is given all the same, once every tile has been tried.
+            // CanLayTileSomewhere also leaves each tile it tests rotated.
+            int tried = 1;
+            while (!CanLayTileSomewhere(tile2Give) && tried++ < _available.Count)
             {
                 i = ((i + 1) % _available.Count);
                 tile2Give = _available[i];
@@ -408,9 +407,10 @@ namespace Tungrorum
             tiles++;    
             foreach (Pion p in _fields[x][y].pions)
             {
-                if (p.location == Field.Locations.N && _fields[x][y].IsRoad(Field.NORTH)
-                     || p.location == Field.Locations.E && _fields[x][y].IsRoad(Field.EAST)
-                     || p.location == Field.Locations.S && _fields[x][y].IsRoad(Field.SOUTH)
+                // On a junction only the pawn on the edge the walk came in through is on this road.
+                if (p.location == Field.Locations.N && _fields[x][y].IsRoad(Field.NORTH) && _fields[x][y].NumRoads < 3
+                     || p.location == Field.Locations.E && _fields[x][y].IsRoad(Field.EAST) && _fields[x][y].NumRoads < 3
+                     || p.location == Field.Locations.S && _fields[x][y].IsRoad(Field.SOUTH) && _fields[x][y].NumRoads < 3
                      || p.location == Field.Locations.W && _fields[x][y].IsRoad(Field.WEST) && _fields[x][y].NumRoads < 3
 
                      || p.location == Field.Locations.N && from == Field.NORTH
@@ -560,7 +560,7 @@ namespace Tungrorum
                 {
                     if (checkEmpty)
                         return false;
-                    else
+                    else if (!pions.Contains(p))
                         pions.Add(p);
                 }
                 else if (p.location == Field.Locations.SE && _fields[x][y].IsArea(Field.SOUTH) && _fields[x][y].IsArea(Field.EAST)
@@ -570,7 +570,7 @@ namespace Tungrorum
                 {
                     if (checkEmpty)
                         return false;
-                    else
+                    else if (!pions.Contains(p))
                         pions.Add(p);
                 }
             }
@@ -688,9 +688,11 @@ namespace Tungrorum
             }
             else if (_fields[x][y].IsArea(Field.CENTER) && from == Field.Locations.C)
             {
-                // The centre case does not pass areas, so this city walk does not add to the
-                // shared set.
-                if (!AreaChecked(areas, _fields[x][y], Field.CENTER) && IsAreaComplete(_fields[x][y], Field.CENTER, ref num, new ArrayList()))
+                // A town centre joins every town edge of its tile, so a walk that entered the tile
+                // through one of them has counted this city already.
+                if (!AreaChecked(areas, _fields[x][y], Field.CENTER) && !AreaChecked(areas, _fields[x][y], Field.NORTH) && !AreaChecked(areas, _fields[x][y], Field.EAST)
+                    && !AreaChecked(areas, _fields[x][y], Field.SOUTH) && !AreaChecked(areas, _fields[x][y], Field.WEST)
+                    && IsAreaComplete(_fields[x][y], Field.CENTER, ref num, new ArrayList(), areas))
                     cities++;
             }
             foreach (Pion p in _fields[x][y].pions)
@@ -703,17 +705,17 @@ namespace Tungrorum
                 {
                     if (checkEmpty)
                         return false;
-                    else
+                    else if (!pions.Contains(p))
                         pions.Add(p);
                 }
                 else if ((p.location == Field.Locations.SE && (!_fields[x][y].IsArea(Field.SOUTH) || !_fields[x][y].IsArea(Field.EAST)))
-                         || (p.location == Field.Locations.SW && (!_fields[x][y].IsArea(Field.SOUTH) || _fields[x][y].IsArea(Field.WEST)))
-                         || (p.location == Field.Locations.NE && (!_fields[x][y].IsArea(Field.NORTH) || _fields[x][y].IsArea(Field.EAST)))
-                         || (p.location == Field.Locations.NW && (!_fields[x][y].IsArea(Field.NORTH) || _fields[x][y].IsArea(Field.WEST))))
+                         || (p.location == Field.Locations.SW && (!_fields[x][y].IsArea(Field.SOUTH) || !_fields[x][y].IsArea(Field.WEST)))
+                         || (p.location == Field.Locations.NE && (!_fields[x][y].IsArea(Field.NORTH) || !_fields[x][y].IsArea(Field.EAST)))
+                         || (p.location == Field.Locations.NW && (!_fields[x][y].IsArea(Field.NORTH) || !_fields[x][y].IsArea(Field.WEST))))
                 {
                     if (checkEmpty)
                         return false;
-                    else
+                    else if (!pions.Contains(p))
                         pions.Add(p);
                 }
             }

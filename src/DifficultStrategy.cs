@@ -153,7 +153,7 @@ namespace Tungrorum
 				if (n != null)
 				{
 					if (tile.IsArea(Field.NORTH) && n.IsArea(Field.SOUTH) ||
-						tile.IsRoad(Field.NORTH) && n.IsArea(Field.SOUTH))
+						tile.IsRoad(Field.NORTH) && n.IsRoad(Field.SOUTH))
 					{
 						points++;
 					}
@@ -161,7 +161,7 @@ namespace Tungrorum
 				if (s != null)
 				{
 					if (tile.IsArea(Field.SOUTH) && s.IsArea(Field.NORTH) ||
-						tile.IsRoad(Field.SOUTH) && s.IsArea(Field.NORTH))
+						tile.IsRoad(Field.SOUTH) && s.IsRoad(Field.NORTH))
 					{
 						points++;
 					}
@@ -169,7 +169,7 @@ namespace Tungrorum
 				if (e != null)
 				{
 					if (tile.IsArea(Field.EAST) && e.IsArea(Field.WEST) ||
-						tile.IsRoad(Field.EAST) && e.IsArea(Field.WEST))
+						tile.IsRoad(Field.EAST) && e.IsRoad(Field.WEST))
 					{
 						points++;
 					}
@@ -177,7 +177,7 @@ namespace Tungrorum
 				if (w != null)
 				{
 					if (tile.IsArea(Field.WEST) && w.IsArea(Field.EAST) ||
-						tile.IsRoad(Field.WEST) && w.IsArea(Field.EAST))
+						tile.IsRoad(Field.WEST) && w.IsRoad(Field.EAST))
 					{
 						points++;
 					}

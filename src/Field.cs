@@ -144,7 +144,10 @@ namespace Tungrorum
         public void Draw()
         {
             // maak een nieuwe image dewelke we dan overladen met de verschillende stukken
+            Image old = Image;
             Image = new Bitmap(Width, Height);
+            if (old != null)
+                old.Dispose();
             Graphics g = Graphics.FromImage(Image);
             Bitmap grass, monastery, town, town_center, road;
             // Only grass.png is checked; if it exists, the other four images are assumed to exist
@@ -181,18 +184,21 @@ namespace Tungrorum
                 Bitmap img = (Bitmap)road.Clone();
                 img.RotateFlip(RotateFlipType.Rotate90FlipNone);
                 g.DrawImage(img, 0, 0, 100, 100);
+                img.Dispose();
             }
             if (_road[SOUTH])
             {
                 Bitmap img = (Bitmap)road.Clone();
                 img.RotateFlip(RotateFlipType.Rotate180FlipNone);
                 g.DrawImage(img, 0, 0, 100, 100);
+                img.Dispose();
             }
             if (_road[WEST])
             {
                 Bitmap img = (Bitmap)road.Clone();
                 img.RotateFlip(RotateFlipType.Rotate270FlipNone);
                 g.DrawImage(img, 0, 0, 100, 100);
+                img.Dispose();
             }
             // steden.
             if (_area[CENTER])
@@ -207,6 +213,7 @@ namespace Tungrorum
                 Bitmap img = (Bitmap)town.Clone();
                 img.RotateFlip(RotateFlipType.Rotate270FlipNone);
                 g.DrawImage(img, 0, 0, 100, 100);
+                img.Dispose();
             }
             if (_area[EAST])
             {
@@ -217,12 +224,14 @@ namespace Tungrorum
                 Bitmap img = (Bitmap)town.Clone();
                 img.RotateFlip(RotateFlipType.Rotate90FlipNone);
                 g.DrawImage(img, 0, 0, 100, 100);
+                img.Dispose();
             }
             if (_area[WEST])
             {
                 Bitmap img = (Bitmap)town.Clone();
                 img.RotateFlip(RotateFlipType.Rotate180FlipNone);
                 g.DrawImage(img, 0, 0, 100, 100);
+                img.Dispose();
             }
             // monastery.
             if (_center)
@@ -230,6 +239,11 @@ namespace Tungrorum
                 g.DrawImage(monastery, 0, 0, 100, 100);
             }
             g.Dispose();
+            grass.Dispose();
+            monastery.Dispose();
+            town.Dispose();
+            town_center.Dispose();
+            road.Dispose();
         }
 
         /// <summary>
@@ -1071,6 +1085,8 @@ namespace Tungrorum
                 // zet alleen het masker op de plaatsen van de highlights.
                 g.DrawImage(mask, r);
             }
+            g.Dispose();
+            mask.Dispose();
         }
 
         #region properties

@@ -251,12 +251,6 @@ namespace Tungrorum
             // of players who lose the majority.
             foreach (Pion pion in pions)
             {
-                // A walk that enters a tile through more than one edge lists its pieces more
-                // than once; each piece counts once.
-                if (pionsDone.Contains(pion))
-                {
-                    continue;
-                }
                 if (scores[pion.player] == null)
                 {
                     scores[pion.player] = 0;
@@ -330,9 +324,14 @@ namespace Tungrorum
             get { return _iterator.Current; }
             set
             {
-                while (_iterator.Current != value)
+                // The turn order wraps around to the first player; a player not in the list
+                // leaves it as it is.
+                while (_iterator.Current != value && _players.Contains(value))
                 {
-                    _iterator.MoveNext();
+                    if (!_iterator.MoveNext())
+                    {
+                        _iterator.Reset();
+                    }
                 }
             }
         }

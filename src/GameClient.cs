@@ -43,8 +43,8 @@ namespace Tungrorum
         /// <summary>
         /// Reads one line at a time until the stream ends, which ReadLine reports as null. A line
         /// starting with 'N' carries a name after that first character; every other line is a
-        /// move or a chat line for NetworkParser. Exceptions are swallowed
-        /// and the loop keeps running, so a persistent error spins.
+        /// move or a chat line for NetworkParser. A line that fails is skipped; a connection
+        /// that is reset or closed fails every read, so reading stops there.
         /// </summary>
         private void Receiving()
         {
@@ -67,6 +67,14 @@ namespace Tungrorum
                     {
                         new NetworkParser(bytesFrom, true).Parse();
                     }
+                }
+                catch (IOException)
+                {
+                    break;
+                }
+                catch (ObjectDisposedException)
+                {
+                    break;
                 }
                 catch (Exception)
                 {

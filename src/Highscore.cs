@@ -199,8 +199,10 @@ namespace Tungrorum
             {
                 Console.WriteLine(exc.Message + "Read error.");
             }
-
-            reader.Close();
+            finally
+            {
+                reader.Close();
+            }
 
         }
 
@@ -216,12 +218,12 @@ namespace Tungrorum
             // try to open the file
             try
             {
-                // OpenOrCreate does not truncate: if the file was longer before, the bytes after
-                // the new data remain and are read back as extra records.
+                // Create empties a file that is already there, so no bytes of the old contents
+                // remain after the new data.
                 writer =
                    new BinaryWriter(
                       new FileStream(_fileName,
-                      FileMode.OpenOrCreate,
+                      FileMode.Create,
                       FileAccess.Write));
             }
             catch (IOException exc)

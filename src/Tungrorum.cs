@@ -216,7 +216,10 @@ namespace Tungrorum
             this.BringToFront();
             this.SetStyle(ControlStyles.SupportsTransparentBackColor, true);
             this.BackColor = Color.Transparent;
+            System.Drawing.Image old = base.Image;
             base.Image = new Bitmap(base.Width, base.Height);
+            if (old != null)
+                old.Dispose();
             Graphics graphics = Graphics.FromImage(base.Image);
             // Falls back to a blank bitmap when no image exists for the player's colour name, so
             // Draw needs a player to be set.
@@ -226,6 +229,7 @@ namespace Tungrorum
             graphics.DrawImage(this._field.Image, new Rectangle(0, 0, 0x19, 0x19), new Rectangle(this.Location.X % 100, this.Location.Y % 100, 0x19, 0x19), GraphicsUnit.Pixel);
             graphics.DrawImage(image, 0, 0, 0x19, 0x19);
             graphics.Dispose();
+            image.Dispose();
         }
 
         public Field field

@@ -3,6 +3,7 @@ using System.Collections.Generic;
 using System.IO;
 using System.Net;
 using System.Net.Sockets;
+using System.Reflection;
 using System.Threading;
 using System.Windows.Forms;
 using csUnit;
@@ -125,6 +126,12 @@ namespace Tungrorum
             bob.Send("Chello");
             WaitFor(() => bob.Lines.Contains("Chello") && form.txtChat.Text.Contains("hello"));
             Assert.Equals("hello" + Environment.NewLine, form.txtChat.Text);
+
+            // a connection closed here ends the host's reading instead of spinning
+            GameClient client = ((List<GameClient>)typeof(frmLobby).GetField("_clients", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(lobby))[0];
+            Thread receiver = (Thread)typeof(GameClient).GetField("_receiver", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(client);
+            client.getStream().Close();
+            WaitFor(() => !receiver.IsAlive);
             bob.Close();
             form.Close();
         }

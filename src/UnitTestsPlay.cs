@@ -1,8 +1,10 @@
 using System;
+using System.Collections;
 using System.Collections.Generic;
 using System.Drawing;
 using System.IO;
 using System.Reflection;
+using System.Threading;
 using System.Windows.Forms;
 using csUnit;
 
@@ -91,9 +93,11 @@ namespace Tungrorum
             Assert.Equals(form, tile.Parent);
             Assert.Equals(new Point(form.outerPanel.Width + 20, 20), tile.Location);
 
-            // dropped where it does not fit, it stays in hand; turned until it fits beside the
-            // start tile, it is laid there
+            // dropped where it does not fit or on the board's outermost row and column, it stays
+            // in hand; turned until it fits beside the start tile, it is laid there
             Drop(board, new Point(3, 3));
+            Assert.Equals(tile, form.newField);
+            Drop(board, new Point(-board.size / 2, -board.size / 2));
             Assert.Equals(tile, form.newField);
             Assert.Equals(false, game.NextPlayerStatus);
             Point good = Fit(board, tile);
@@ -113,6 +117,13 @@ namespace Tungrorum
             Assert.Equals(true, form.txtLog.Text.Contains("INFO: Current player: Bot"));
             Assert.Equals(true, form.newField != null && form.newField != tile);
             Assert.Equals(true, ann.canSetPion);
+
+            // the turn can be handed to a player earlier in the order
+            Thread turn = new Thread(delegate() { game.currentPlayer = game.GetPlayer(1); game.currentPlayer = ann; });
+            turn.IsBackground = true;
+            turn.Start();
+            Assert.Equals(true, turn.Join(5000));
+            Assert.Equals(ann, game.currentPlayer);
             form.Close();
         }
 
@@ -266,6 +277,77 @@ namespace Tungrorum
         }
 
         [Test]
+        public void TestBoardRules()
+        {
+            NewForm();
+            Game game = Game.Instance;
+            Board board = game.board;
+            Player ann = new HumanPlayer("Ann", Color.Red);
+            Player bob = new HumanPlayer("Bob", Color.Yellow);
+            game.AddPlayer(ann);
+            game.AddPlayer(bob);
+
+            // a closed road between two junctions: a pawn on another road of a junction is not on it
+            Field south = Tile("1110", "00000"), road = Tile("1010", "00000");
+            board.LayTile(1, 0, south);
+            board.LayTile(0, 0, road);
+            board.LayTile(-1, 0, Tile("0111", "00000"));
+            road.SetPion(Field.Locations.C, ann);
+            south.SetPion(Field.Locations.E, bob);
+            game.MoveDone();
+            Assert.Equals(3, ann.Score);
+            Assert.Equals(0, bob.Score);
+
+            // a town pawn in the corner between two town edges leaves the grass beside them free
+            Field corner = Tile("0000", "00110");
+            board.LayTile(5, 0, corner);
+            ann.canSetPion = bob.canSetPion = true;
+            corner.SetPion(Field.Locations.SW, ann);
+            corner.SetPion(Field.Locations.NE, bob);
+            Assert.Equals(2, corner.pions.Count);
+
+            // a walk that enters a tile more than once lists its pawns once
+            Field grass = new Field();
+            board.LayTile(8, 0, grass);
+            ann.canSetPion = true;
+            grass.SetPion(Field.Locations.C, ann);
+            int count = 0;
+            ArrayList pions = new ArrayList();
+            board.IsGrassComplete(grass, Field.Locations.C, ref count, pions);
+            Assert.Equals(1, pions.Count);
+            Field[] ring = { Tile("0000", "01100"), Tile("0000", "00110"), Tile("0000", "10010"), Tile("0000", "11000") };
+            board.LayTile(11, 0, ring[0]);
+            board.LayTile(11, 1, ring[1]);
+            board.LayTile(12, 1, ring[2]);
+            board.LayTile(12, 0, ring[3]);
+            ann.canSetPion = true;
+            ring[0].SetPion(Field.Locations.SE, ann);
+            pions.Clear();
+            Assert.Equals(true, board.IsAreaComplete(ring[0], Field.SOUTH, ref count, pions));
+            Assert.Equals(1, pions.Count);
+
+            // grass that reaches one town through two town centres counts it once
+            Field west = Tile("0000", "01001");
+            board.LayTile(15, 0, west);
+            board.LayTile(15, 1, Tile("0000", "00011"));
+            board.LayTile(14, 0, new Field());
+            board.LayTile(14, 1, new Field());
+            count = 0;
+            Assert.Equals(true, board.IsGrassComplete(west, Field.Locations.N, ref count, new ArrayList()));
+            Assert.Equals(1, count);
+
+            // when no tile left fits anywhere, one is handed out all the same
+            Board empty = new Board("default.xml");
+            List<Field> available = (List<Field>)typeof(Board).GetField("_available", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(empty);
+            available.RemoveRange(1, available.Count - 1);
+            Thread give = new Thread(delegate() { empty.GiveTile(); });
+            give.IsBackground = true;
+            give.Start();
+            Assert.Equals(true, give.Join(10000));
+            Assert.Equals(0, empty.available);
+        }
+
+        [Test]
         public void TestEndScoresGrassAndSavesHighscores()
         {
             File.Delete("highscore");
@@ -338,6 +420,12 @@ namespace Tungrorum
             frmHighscore again = new frmHighscore(game.AskHighscores());
             again.cmbSort.SelectedIndex = 3;
             Assert.Equals(window.txtHighscores.Text, again.txtHighscores.Text);
+
+            // a shorter table saved over the file leaves none of the old records behind
+            Highscore shorter = new Highscore("highscore");
+            shorter.AddHighscore(players[0], true, false);
+            shorter.SaveHighscores();
+            Assert.Equals("Cor: gewonnen:1, laatste:0, higscore:5" + Environment.NewLine, new frmHighscore(new Highscore("highscore")).txtHighscores.Text);
             File.Delete("highscore");
         }
     }
