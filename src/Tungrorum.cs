@@ -1,10 +1,7 @@
 namespace Tungrorum
 {
     using System;
-    using System.Data;
     using System.Drawing;
-    using System.IO;
-    using System.Runtime.CompilerServices;
     using System.Windows.Forms;
     /// <summary>
     /// Computer move that tries four rotations over nearby positions and keeps the first placement
@@ -15,7 +12,7 @@ namespace Tungrorum
         public void MakeMove()
         {
             Field field;
-            bool flag = false;
+            bool succes = false;
             Game instance = Game.Instance;
             Board board = instance.board;
             Random random = new Random();
@@ -24,14 +21,14 @@ namespace Tungrorum
             int bestPoints = 0;
             int bestRotation = 0;
             field = board.GiveTile();
-            for (int i = 0; (i < 4) && !flag; i++)
+            for (int i = 0; (i < 4) && !succes; i++)
             {
                 // Offsets run from 0 to below size / 2 in each direction and are mirrored below,
                 // so the search covers a square around the origin; offset zero is scored more than
                 // once but only a strictly higher score replaces the best.
-                for (int dx = 0; (dx < (board.size / 2)) && !flag; dx++)
+                for (int dx = 0; (dx < (board.size / 2)) && !succes; dx++)
                 {
-                    for (int dy = 0; (dy < (board.size / 2)) && !flag; dy++)
+                    for (int dy = 0; (dy < (board.size / 2)) && !succes; dy++)
                     {
                         int points = 0;
                         if ((points = this.calcPoints(dx, dy, board, field)) > bestPoints)
@@ -65,12 +62,12 @@ namespace Tungrorum
                         // A score above 4 means the tile can be laid and all four neighbours match
                         // (1 + 4 = 5), so the search stops early and the tile keeps its current
                         // rotation.
-                        flag = bestPoints > 4;
+                        succes = bestPoints > 4;
                     }
                 }
                 // Rotation happens only after a full pass without an early stop, so a stopped
                 // search leaves the tile in the rotation that scored.
-                if (!flag)
+                if (!succes)
                 {
                     field.Rotate();
                 }
@@ -78,13 +75,13 @@ namespace Tungrorum
             // Undoes the extra rotations left from the search: the loop above turned the tile once
             // per finished pass, so turning it 4 - bestRotation more times brings it back to the
             // best orientation, e.g. best 1 after four passes needs three more turns.
-            for (int j = 4 - bestRotation; !flag && (j < 4); j++)
+            for (int j = 4 - bestRotation; !succes && (j < 4); j++)
             {
                 field.Rotate();
             }
             // Zero points means no position passed CanLayTile, so nothing is laid.
-            flag = bestPoints > 0;
-            if (flag)
+            succes = bestPoints > 0;
+            if (succes)
             {
                 Game.Instance.field = field;
                 Game.Instance.point = new Point(x, y);
@@ -159,10 +156,8 @@ namespace Tungrorum
 namespace Tungrorum
 {
     using System;
-    using System.Data;
     using System.Drawing;
     using System.IO;
-    using System.Runtime.CompilerServices;
     using System.Windows.Forms;
 
     public class Pion : Label
@@ -180,20 +175,20 @@ namespace Tungrorum
         /// </summary>
         public void Draw(Point location)
         {
-            this.Size = new Size(0x19, 0x19);
+            this.Size = new Size(25, 25);
             Point point = new Point(location.X, location.Y);
             switch (this._location)
             {
                 case Field.Locations.NE:
                 case Field.Locations.E:
                 case Field.Locations.SE:
-                    point.X += 0x42;
+                    point.X += 66;
                     break;
 
                 case Field.Locations.N:
                 case Field.Locations.C:
                 case Field.Locations.S:
-                    point.X += 0x21;
+                    point.X += 33;
                     break;
             }
             switch (this._location)
@@ -201,13 +196,13 @@ namespace Tungrorum
                 case Field.Locations.SW:
                 case Field.Locations.S:
                 case Field.Locations.SE:
-                    point.Y += 0x42;
+                    point.Y += 66;
                     break;
 
                 case Field.Locations.W:
                 case Field.Locations.C:
                 case Field.Locations.E:
-                    point.Y += 0x21;
+                    point.Y += 33;
                     break;
             }
             point.X += 5;
@@ -223,11 +218,11 @@ namespace Tungrorum
             Graphics graphics = Graphics.FromImage(base.Image);
             // Falls back to a blank bitmap when no image exists for the player's colour name, so
             // Draw needs a player to be set.
-            Bitmap image = File.Exists(Application.StartupPath + "/images/" + this._player.color.Name.ToLower() + ".png") ? ((Bitmap) System.Drawing.Image.FromFile(Application.StartupPath + "/images/" + this._player.color.Name.ToLower() + ".png")) : new Bitmap(0x19, 0x19);
+            Bitmap image = File.Exists(Application.StartupPath + "/images/" + this._player.color.Name.ToLower() + ".png") ? ((Bitmap) System.Drawing.Image.FromFile(Application.StartupPath + "/images/" + this._player.color.Name.ToLower() + ".png")) : new Bitmap(25, 25);
             // Copies the part of the tile image under the pawn as its background; the modulo 100
             // assumes tiles start on multiples of 100 pixels on the parent.
-            graphics.DrawImage(this._field.Image, new Rectangle(0, 0, 0x19, 0x19), new Rectangle(this.Location.X % 100, this.Location.Y % 100, 0x19, 0x19), GraphicsUnit.Pixel);
-            graphics.DrawImage(image, 0, 0, 0x19, 0x19);
+            graphics.DrawImage(this._field.Image, new Rectangle(0, 0, 25, 25), new Rectangle(this.Location.X % 100, this.Location.Y % 100, 25, 25), GraphicsUnit.Pixel);
+            graphics.DrawImage(image, 0, 0, 25, 25);
             graphics.Dispose();
             image.Dispose();
         }
