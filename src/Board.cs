@@ -95,7 +95,7 @@ namespace Tungrorum
             // panel.
             _fields[xx][yy].Location = new Point((jj + _size / 2) * 100, (ii + _size / 2) * 100);
             _fields[xx][yy].Size = new Size(100, 100);
-            this.Controls.Add(_fields[xx][yy] as Control);
+            this.Controls.Add(_fields[xx][yy]);
             _fields[xx][yy].Draw();
         }
 
@@ -106,7 +106,7 @@ namespace Tungrorum
             // (_size/2)*100, the formula LayTile uses.
             _fields[0][0].Location = new Point((_size / 2) * 100, (_size / 2) * 100);
             _fields[0][0].Size = new Size(100, 100);
-            this.Controls.Add(_fields[0][0] as Control);
+            this.Controls.Add(_fields[0][0]);
             _fields[0][0].Draw();
         }
 
@@ -362,13 +362,13 @@ namespace Tungrorum
             return RoadRecursive(true, toReal(p.X), toReal(p.Y), new ArrayList(), -1, false, ref tiles, pions);
         }
 
-        public bool IsRoadComplete(Field field, int position, ref int tiles, ArrayList pions, params bool[] defaultArg)
+        public bool IsRoadComplete(Field field, int position, ref int tiles, ArrayList pions, params bool[] doHighlight)
         {
-            bool first = false;
-            if (defaultArg.Length == 1 && defaultArg[0])
-                first = true;
+            bool highlight = false;
+            if (doHighlight.Length == 1 && doHighlight[0])
+                highlight = true;
             Point p = FindField(field);
-            return RoadRecursive(false, toReal(p.X), toReal(p.Y), new ArrayList(), position, first, ref tiles, pions);
+            return RoadRecursive(false, toReal(p.X), toReal(p.Y), new ArrayList(), position, highlight, ref tiles, pions);
         }
 
         /// <summary>
@@ -487,26 +487,26 @@ namespace Tungrorum
             return AreaRecursive(true, toReal(p.X), toReal(p.Y), new ArrayList(), position, false, ref cities, pions);
         }
 
-        public bool IsAreaComplete(Field field, int position, ref int tiles, ArrayList pions, params bool[] defaultArg)
+        public bool IsAreaComplete(Field field, int position, ref int tiles, ArrayList pions, params bool[] doHighlight)
         {
-            bool first = false;
-            if (defaultArg.Length == 1 && defaultArg[0])
-                first = true;
+            bool highlight = false;
+            if (doHighlight.Length == 1 && doHighlight[0])
+                highlight = true;
             Point p = FindField(field);
-            return AreaRecursive(false, toReal(p.X), toReal(p.Y), new ArrayList(), position, first, ref tiles, pions);
+            return AreaRecursive(false, toReal(p.X), toReal(p.Y), new ArrayList(), position, highlight, ref tiles, pions);
         }
 
         /// <summary>
         /// This overload lets the caller share done, so cities already walked are not walked or
         /// counted again. GrassRecursive relies on this.
         /// </summary>
-        public bool IsAreaComplete(Field field, int position, ref int tiles, ArrayList pions, ArrayList done, params bool[] defaultArg)
+        public bool IsAreaComplete(Field field, int position, ref int tiles, ArrayList pions, ArrayList done, params bool[] doHighlight)
         {
-            bool first = false;
-            if (defaultArg.Length == 1 && defaultArg[0])
-                first = true;
+            bool highlight = false;
+            if (doHighlight.Length == 1 && doHighlight[0])
+                highlight = true;
             Point p = FindField(field);
-            return AreaRecursive(false, toReal(p.X), toReal(p.Y), done, position, first, ref tiles, pions);
+            return AreaRecursive(false, toReal(p.X), toReal(p.Y), done, position, highlight, ref tiles, pions);
         }
 
         /// <summary>
@@ -629,13 +629,13 @@ namespace Tungrorum
             return GrassRecursive(true, toReal(p.X), toReal(p.Y), new ArrayList(), position, false, ref cities, pions, new ArrayList());
         }
 
-        public bool IsGrassComplete(Field field, Field.Locations position, ref int cities, ArrayList pions, params bool[] defaultArg)
+        public bool IsGrassComplete(Field field, Field.Locations position, ref int cities, ArrayList pions, params bool[] doHighlight)
         {
-            bool first = false;
-            if (defaultArg.Length == 1 && defaultArg[0])
-                first = true;
+            bool highlight = false;
+            if (doHighlight.Length == 1 && doHighlight[0])
+                highlight = true;
             Point p = FindField(field);
-            return GrassRecursive(false, toReal(p.X), toReal(p.Y), new ArrayList(), position, first, ref cities, pions, new ArrayList());
+            return GrassRecursive(false, toReal(p.X), toReal(p.Y), new ArrayList(), position, highlight, ref cities, pions, new ArrayList());
         }
 
         /// <summary>
@@ -659,7 +659,7 @@ namespace Tungrorum
             check.Add(_fields[x][y]);
             check.Add(from);
             if (_fields[x][y] == null)
-                return (!checkEmpty || true);
+                return true;
             if (equal)
             {
                 return true;
