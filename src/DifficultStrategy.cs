@@ -20,7 +20,6 @@ namespace Tungrorum
 			bool succes = false;
 			Game game = Game.Instance;
 			Board board = game.board;
-			Random rnd = new Random();
 			int xplace = 0;
 			int yplace = 0;
 			int points = 0;

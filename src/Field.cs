@@ -438,9 +438,7 @@ namespace Tungrorum
                     canPlace = (Game.Instance.board.IsRoadEmpty(this));
                     break;
                 case Areas.GRASS:
-                    // pos is computed here but not used; the grass check works on the nine-way
-                    // location itself.
-                    pos = GetPosition(location);
+                    // The grass check works on the nine-way location itself.
                     canPlace = Game.Instance.board.IsGrassEmpty(this, location);
                     break;
                 case Areas.MONASTERY:
@@ -553,13 +551,12 @@ namespace Tungrorum
             {
                 case Areas.ROAD:
                     int n = GetPosition(pos);
-                    // The single-element bool array is a reference flag the board can change
-                    // during its walk; each call gets a fresh true.
+                    // The single-element array { true } asks the board to highlight what it
+                    // walks.
                     Game.Instance.board.IsRoadComplete(this, n, ref left, highLights, new bool[1] { true });
                     break;
                 case Areas.GRASS:
-                    int p = GetPosition(pos);
-                    // Grass uses the nine-way location, not the side index p.
+                    // Grass uses the nine-way location, not a side index.
                     Game.Instance.board.IsGrassComplete(this, pos, ref left, highLights, new bool[1] { true });
                     break;
                 case Areas.CITY:
