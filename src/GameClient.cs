@@ -52,20 +52,20 @@ namespace Tungrorum
             {
                 try
                 {
-                    string bytesFrom = _reader.ReadLine();
-                    if(bytesFrom == null)
+                    string line = _reader.ReadLine();
+                    if(line == null)
                         break;
-                    Console.WriteLine("Data: " + bytesFrom);
-                    // An empty line throws IndexOutOfRangeException here; the catch above swallows
-                    // it.
-                    if (bytesFrom[0] == 'N')
+                    Console.WriteLine("Data: " + line);
+                    // An empty line throws IndexOutOfRangeException here; the last catch below
+                    // swallows it.
+                    if (line[0] == 'N')
                     {
                         // Name
-                        _parent.SetName(bytesFrom.Substring(1), _index);
+                        _parent.SetName(line.Substring(1), _index);
                     }
                     else
                     {
-                        new NetworkParser(bytesFrom, true).Parse();
+                        new NetworkParser(line, true).Parse();
                     }
                 }
                 catch (IOException)
