@@ -381,9 +381,9 @@ namespace Tungrorum
         {
             int x = fromReal(xx);
             int y = fromReal(yy);
-            // An empty neighbour means the road is open. That still counts as empty, but it does
-            // not count as complete.
-            if (_fields[x][y] == null)
+            // An empty neighbour, or a cell past the array, means the road is open. That still
+            // counts as empty, but it does not count as complete.
+            if (x >= _size || y >= _size || _fields[x][y] == null)
             {
                 if (checkEmpty)
                     return true;
@@ -521,6 +521,9 @@ namespace Tungrorum
             int x = fromReal(xx);
             int y = fromReal(yy);
             
+            // A cell past the array is empty, as in the null check below.
+            if (x >= _size || y >= _size)
+                return checkEmpty;
             ArrayList check = new ArrayList();
             foreach (ArrayList l in done)
             {
@@ -648,6 +651,9 @@ namespace Tungrorum
             bool equal = false;
             int x = fromReal(xx);
             int y = fromReal(yy);
+            // A cell past the array is empty, as in the null check below.
+            if (x >= _size || y >= _size)
+                return true;
             ArrayList check = new ArrayList();
             foreach (ArrayList i in done)
             {

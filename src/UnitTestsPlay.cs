@@ -336,6 +336,18 @@ namespace Tungrorum
             Assert.Equals(true, board.IsGrassComplete(west, Field.Locations.N, ref count, new ArrayList()));
             Assert.Equals(1, count);
 
+            // walks from the outermost cell toward the edge meet an empty cell past the array
+            Field edge = Tile("1000", "00010");
+            board.LayTile(-34, -34, edge);
+            Assert.Equals(true, board.IsRoadEmpty(edge));
+            Assert.Equals(false, board.IsRoadComplete(edge, Field.NORTH, ref count, new ArrayList()));
+            Assert.Equals(true, board.IsAreaEmpty(edge, Field.WEST));
+            Assert.Equals(false, board.IsAreaComplete(edge, Field.WEST, ref count, new ArrayList()));
+            Assert.Equals(true, board.IsGrassEmpty(edge, Field.Locations.NW));
+            count = 0;
+            board.IsGrassComplete(edge, Field.Locations.NW, ref count, new ArrayList());
+            Assert.Equals(0, count);
+
             // when no tile left fits anywhere, one is handed out all the same
             Board empty = new Board("default.xml");
             List<Field> available = (List<Field>)typeof(Board).GetField("_available", BindingFlags.NonPublic | BindingFlags.Instance).GetValue(empty);
